@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace SmartConsole.Info
+{
+    public class Readme : ScriptableObject
+    {
+        public Texture2D icon;
+        public string title;
+        public Section[] sections;
+        public bool loadedLayout;
+
+        [System.Serializable]
+        public class Section
+        {
+            public string heading;
+            public string text;
+            public string linkText;
+            public string url;
+        }
+    }
+}
