@@ -8,6 +8,7 @@ using Movement;
 using Unity.Netcode;
 using UI;
 using UnityEngine;
+using Zone = Minimap.Zone;
 
 namespace Entities
 {
@@ -99,7 +100,7 @@ namespace Entities
                 Tools.DisplayMessage("Press 'Esc' to reveal the multiplayer code", 5.0f);
             }
             
-            if (!IsServer)
+            if (IsClient)
             {
                 InvokeRepeating(nameof(RegenMana), 0.0f, 1.0f);
             }

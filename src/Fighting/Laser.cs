@@ -90,10 +90,9 @@ namespace Fighting
 
                             if (entity is Entities.Player)
                             {
-                                // Heal is passed as negative damage; power is a percentage, e.g.
-                                // heal 10 at power 50 gives -10 + 5 = -5, so power reduces healing
-                                // here.
-                                entity.TakeDamage(-baseHealAmount + (baseHealAmount * _player.CurrentStats["power"] / 100),
+                                // Heal is passed as negative damage and grows with power as a
+                                // percentage, e.g. heal 10 at power 50 gives -15.
+                                entity.TakeDamage(-(baseHealAmount + (baseHealAmount * _player.CurrentStats["power"] / 100)),
                                     _element);
                             }
                             else

@@ -6,8 +6,8 @@ using UnityEngine.Tilemaps;
 
 namespace Fighting {
     /// <summary>
-    /// Server-driven enemy projectile. It damages only players and is removed on a player hit or
-    /// once it passes range.
+    /// Server-driven enemy projectile. It damages only players and is removed on a player hit, on a
+    /// wall or once it passes range.
     /// </summary>
     public class MonsterProjectile : NetworkBehaviour {
         [SerializeField] private float range;
@@ -43,6 +43,7 @@ namespace Fighting {
             if (!IsServer) return;
             
             TestRange();
+            TestWall();
             if (rotating) {
                 transform.Rotate(Vector3.forward, rotationSpeed * Time.deltaTime);
             }

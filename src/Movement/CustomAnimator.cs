@@ -58,6 +58,36 @@ namespace Movement
             _spriteRenderer = GetComponent<SpriteRenderer>();
         }
 
+        /// <summary>
+        /// While playing, advances the frame every FrameDuration and shows it; after the last frame of a
+        /// play-once animation, _playWhenDone plays again.
+        /// </summary>
+        private void Update()
+        {
+            if (!_isPlaying.Value || !_animations.ContainsKey(_currentAnimationName.Value.Value)) return;
+
+            CustomAnimation animation = CurrentAnimation;
+
+            _time += Time.deltaTime;
+            if (_time >= animation.FrameDuration)
+            {
+                _time -= animation.FrameDuration;
+                _frame++;
+                if (_frame >= animation.NbFrames)
+                {
+                    _frame = 0;
+                    if (_playWhenDone != null)
+                    {
+                        _currentAnimationName.Value = _playWhenDone;
+                        _playWhenDone = null;
+                        return;
+                    }
+                }
+            }
+
+            _spriteRenderer.sprite = animation.GetSprite(_direction.Value, _frame);
+        }
+
         public void SetDirection(int direction)
         {
             _direction.Value = direction;

@@ -35,6 +35,7 @@ namespace Multiplayer
         {
             // The interact key only counts while the player is in range, and it raises onOpen.
             if (_active && Input.GetKeyDown(UI.CustomInputManager.interactKey)) {
+                _enabled = !_enabled;
                 if (_enabled)
                     Tools.HideKey("E");
                 else
