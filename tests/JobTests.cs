@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Entities;
 using Example;
@@ -39,13 +38,19 @@ namespace Tests
             Run("press 1");
             Assert.Null(Find<Projectile>());
             Game.Start("Multiplayer");
+            var sprite = Player.GetComponent<SpriteRenderer>();
+            Inventory.Equip(Object.FindObjectOfType<ItemDatabase>().GetSpell(304), 1);
             Run("press 1");
             Assert.InRange(Player.CurrentStats["mp"], 90, 92);
-            Run("press 1");
+            Assert.StartsWith("Mage_attack2", sprite.sprite.name);
+            // The slot's own cooldown, then the global one.
+            Run("press 1", "press 2");
             Assert.Single(Object.FindObjectsOfType<Projectile>());
+            Assert.Null(Find<Effect>());
             Player.CurrentStats["mp"] = 5;
             Run("wait 60", "press 1");
             Assert.Null(Find<Projectile>());
+            Assert.StartsWith("Mage_idle", sprite.sprite.name);
         }
 
         [Fact]
@@ -73,6 +78,7 @@ namespace Tests
             Assert.Equal(Player.BaseStats["hp"], Player.CurrentStats["hp"]);
             Player.SetStat("hp", 50);
             Player.SetStat("mp", 50);
+            Assert.Equal("50 / 120", Text("StatBars/HP/Text"));
             Run("wait 51");
             Assert.True(Player.CurrentStats["hp"] >= 52);
             Assert.True(Player.CurrentStats["mp"] >= 52);
@@ -236,7 +242,10 @@ namespace Tests
             Vector3 map = Game.Find("Minimap/MapDots").transform.localPosition;
             Run("hold W 20");
             Assert.NotEqual(map, Game.Find("Minimap/MapDots").transform.localPosition);
-            Assert.True(File.Exists(Application.dataPath + "/Resources/Maps/multi.png"));
+            // The map image is written from the tilemaps: the four wall tiles are its only opaque pixels.
+            Texture2D image = Resources.Load<Sprite>("Maps/multi").texture;
+            Assert.Equal((16, 32), (image.width, image.height));
+            Assert.Equal(4, image.GetPixels().Count(pixel => pixel.a > 0));
             var labels = Object.FindObjectsOfType<UI.Fighting.EntityInfo>().Select(l => l.transform.Find("Name")
                 .GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Contains("Stone Golem", labels);
