@@ -34,7 +34,7 @@ namespace UnityEngine
 
         internal virtual IEnumerable<Rect> Boxes() => Enumerable.Empty<Rect>();
 
-        internal bool Touches(IEnumerable<Rect> boxes) => Boxes().Any(a => boxes.Any(b => Physics2D.Overlap(a, b)));
+        internal bool Touches(IEnumerable<Rect> boxes) => Physics2D.Overlap(Boxes(), boxes);
     }
 
     public class BoxCollider2D : Collider2D
@@ -97,6 +97,8 @@ namespace UnityEngine
             return results.Count;
         }
 
+        internal static bool Overlap(IEnumerable<Rect> a, IEnumerable<Rect> b) => a.Any(x => b.Any(y => Overlap(x, y)));
+
         internal static bool Overlap(Rect a, Rect b) =>
             a.x < b.x + b.width && b.x < a.x + a.width && a.y < b.y + b.height && b.y < a.y + a.height;
 
@@ -116,13 +118,15 @@ namespace UnityEngine
             }
 
             List<Collider2D> colliders = Colliders();
+            // Each collider's boxes once a step, not once a pair.
+            List<List<Rect>> boxes = colliders.Select(c => c.Boxes().ToList()).ToList();
             var now = new Dictionary<(int, int), (Collider2D a, Collider2D b)>();
             for (var i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if ((a.isTrigger || b.isTrigger) && a.transform.root != b.transform.root && a.Touches(b.Boxes()))
+                    if ((a.isTrigger || b.isTrigger) && a.transform.root != b.transform.root && Overlap(boxes[i], boxes[j]))
                     {
                         now[a.Id < b.Id ? (a.Id, b.Id) : (b.Id, a.Id)] = (a, b);
                     }

@@ -98,28 +98,39 @@ namespace Items {
         public void Loot(int id) => Loot(id, 1);
 
         public void Loot(int id, int amount) {
-            var index = _stacks.FindIndex(s => s.item.Id == id);
-            if (index == -1) _stacks.Add((itemDatabase.GetItem(id), amount));
-            else _stacks[index] = (_stacks[index].item, _stacks[index].amount + amount);
+            Add(id, amount);
             Refresh();
         }
 
         public void Loot(List<(int, int)> items) {
-            foreach (var (id, amount) in items) Loot(id, amount);
+            foreach (var (id, amount) in items) Add(id, amount);
+            Refresh();
         }
 
         public void Remove(int id) => Remove(id, 1);
 
         public void Remove(int id, int amount) {
-            var index = _stacks.FindIndex(s => s.item.Id == id);
-            if (index == -1) return;
-            if (_stacks[index].amount <= amount) _stacks.RemoveAt(index);
-            else _stacks[index] = (_stacks[index].item, _stacks[index].amount - amount);
+            Take(id, amount);
             Refresh();
         }
 
         public void Remove(List<(int, int)> items) {
-            foreach (var (id, amount) in items) Remove(id, amount);
+            foreach (var (id, amount) in items) Take(id, amount);
+            Refresh();
+        }
+
+        // Changes the stacks only; the public methods redraw and save once.
+        private void Add(int id, int amount) {
+            var index = _stacks.FindIndex(s => s.item.Id == id);
+            if (index == -1) _stacks.Add((itemDatabase.GetItem(id), amount));
+            else _stacks[index] = (_stacks[index].item, _stacks[index].amount + amount);
+        }
+
+        private void Take(int id, int amount) {
+            var index = _stacks.FindIndex(s => s.item.Id == id);
+            if (index == -1) return;
+            if (_stacks[index].amount <= amount) _stacks.RemoveAt(index);
+            else _stacks[index] = (_stacks[index].item, _stacks[index].amount - amount);
         }
 
         public int GetAmount(int id) => _stacks.Where(s => s.item.Id == id).Sum(s => s.amount);
@@ -137,8 +148,9 @@ namespace Items {
             var slot = (int) equipment.StuffType;
             var worn = _equipment[slot];
             _equipment[slot] = equipment;
-            Remove(equipment.Id);
-            if (worn != null) Loot(worn.Id);
+            Take(equipment.Id, 1);
+            if (worn != null) Add(worn.Id, 1);
+            Refresh();
             OnEquipmentUpdate?.Invoke();
         }
 
