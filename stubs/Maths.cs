@@ -120,7 +120,7 @@ namespace UnityEngine
         public override string ToString() => $"({x}, {y}, {z})";
     }
 
-    // Rotations are stored only (nothing turns with them), so only valid unit values matter.
+    // Only valid unit values matter: a transform's rotation turns its children's positions.
     public struct Quaternion
     {
         public float x;
@@ -151,6 +151,19 @@ namespace UnityEngine
             Vector3 n = axis.normalized * (float)Math.Sin(half);
             return new Quaternion(n.x, n.y, n.z, (float)Math.Cos(half));
         }
+
+        // The inverse of a unit rotation is its conjugate.
+        internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+
+        // Turns the point: v + 2w(u x v) + 2u x (u x v), with u the vector part.
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            Vector3 t = 2 * Cross(new Vector3(q.x, q.y, q.z), v);
+            return v + q.w * t + Cross(new Vector3(q.x, q.y, q.z), t);
+        }
+
+        private static Vector3 Cross(Vector3 a, Vector3 b) =>
+            new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,

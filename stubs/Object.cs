@@ -385,7 +385,8 @@ namespace UnityEngine
         }
     }
 
-    // Rotation and scale are stored only: a child's world position is its parent's plus its local one.
+    // Scale is stored only: a child's world position is its parent's plus its local one turned by the
+    // parents' rotations.
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform Parent;
@@ -403,9 +404,11 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => Parent is null ? localPosition : Parent.position + localPosition;
-            set => localPosition = Parent is null ? value : value - Parent.position;
+            get => Parent is null ? localPosition : Parent.position + Parent.WorldRotation * localPosition;
+            set => localPosition = Parent is null ? value : Quaternion.Inverse(Parent.WorldRotation) * (value - Parent.position);
         }
+
+        private Quaternion WorldRotation => Parent is null ? rotation : Parent.WorldRotation * rotation;
 
         public Transform root => Parent is null ? this : Parent.root;
         public int childCount => Children.Count;

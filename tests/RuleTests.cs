@@ -184,21 +184,24 @@ namespace Tests
         }
 
         [Fact]
-        public void LaserHealsOtherPlayersMoreWithPowerAndIsCutByWalls()
+        public void LaserTurnsToTheMouseHealsOtherPlayersMoreWithPowerAndIsCutByWalls()
         {
             Game.Start("Multiplayer");
             var friend = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Player")).GetComponent<Player>();
             friend.GetComponent<Unity.Netcode.NetworkObject>().Spawn();
-            Run("wait 1");
+            Run("wait 60");
             Vector3 position = Player.transform.position;
-            Place(friend, position.x, position.y + 2);
+            Place(friend, position.x, position.y - 2);
+            Place(Find<Boss>(), position.x, position.y + 2);
             friend.SetStat("hp", 50);
             GameObject.Find("Terrain").GetComponent<Tilemap>()
-                .SetTile(new Vector3Int(-8, 5, 22), new Tile { name = "wall" });
+                .SetTile(new Vector3Int(-8, -3, 22), new Tile { name = "wall" });
             Inventory.Equip(Object.FindObjectOfType<ItemDatabase>().GetSpell(301), 1);
+            Aim(friend.transform.position);
             Run("press 2", "wait 3");
-            // Power 11 raises the heal of 5 by 11%.
+            // Power 11 raises the heal of 5 by 11%; the boss behind the caster is missed.
             Assert.Equal(55.55f, friend.CurrentStats["hp"], 2);
+            Assert.Equal(300, Find<Boss>().CurrentStats["hp"]);
             var laser = Object.FindObjectOfType<Laser>().transform;
             Run("wait 5");
             Assert.True(laser.Find("Part2").GetComponent<BoxCollider2D>().enabled);
