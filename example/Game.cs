@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Entities;
@@ -51,9 +52,21 @@ namespace Example
         }
 
         /// <summary>
-        /// Runs one command and returns the status line.
+        /// Runs one command and returns the status line, or what `show` shows, or the slip in the command.
         /// </summary>
         public static string Run(string line)
+        {
+            try
+            {
+                return Command(line);
+            }
+            catch (ArgumentException slip)
+            {
+                return slip.Message;
+            }
+        }
+
+        private static string Command(string line)
         {
             string[] words = Regex.Matches(line, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
             switch (words[0])
@@ -81,6 +94,8 @@ namespace Example
                 case "scene":
                     Load(words[1]);
                     break;
+                case "show":
+                    return Show(Find(words[1]).transform, "");
                 default:
                     return "unknown command: " + line;
             }
@@ -89,7 +104,9 @@ namespace Example
         }
 
         private static KeyCode Key(string name) =>
-            Enum.Parse<KeyCode>(name.Length == 1 && char.IsDigit(name[0]) ? "Alpha" + name : name, true);
+            Enum.TryParse(name.Length == 1 && char.IsDigit(name[0]) ? "Alpha" + name : name, true, out KeyCode key)
+                ? key
+                : throw new ArgumentException("No key " + name);
 
         private static void Hold(KeyCode key, int frames)
         {
@@ -99,13 +116,13 @@ namespace Example
         }
 
         /// <summary>
-        /// A path of names from a scene object down its children; a number stands for the child at that
-        /// index when no child has that name.
+        /// A path of names from a scene object (by name, else by tag) down its children; a number stands for
+        /// the child at that index when no child has that name.
         /// </summary>
         public static GameObject Find(string path)
         {
             string[] names = path.Split('/');
-            Transform current = GameObject.Find(names[0])?.transform;
+            Transform current = (GameObject.Find(names[0]) ?? GameObject.FindWithTag(names[0]))?.transform;
             foreach (string name in names.Skip(1))
             {
                 if (current == null) break;
@@ -164,7 +181,32 @@ namespace Example
                    $" items=[{string.Join(", ", inventory.Stacks.Select(s => $"{s.item.Name} x{s.amount}"))}]" +
                    $" equipment=[{Names(inventory.GetEquipments().Take(3))}] bar=[{Names(inventory.Spells)}]" +
                    (boss ? $" boss={boss.CurrentStats["hp"]:0.#}/{boss.BaseStats["hp"]:0.#}" : "") +
-                   $" prompt=\"{Shown("KeyPrompt")}\" message=\"{Shown("Message")}\"";
+                   $" prompt=\"{Shown("KeyPrompt")}\" message=\"{Shown("Message")}\"" +
+                   (string.IsNullOrEmpty(GUIUtility.systemCopyBuffer) ? "" : $" clipboard=\"{GUIUtility.systemCopyBuffer}\"");
+        }
+
+        /// <summary>
+        /// The object and each object under it, one line each, indented two spaces a level: its name, then
+        /// what applies of inactive, hidden, world position, text, sprite, fill, slider value, clips playing
+        /// and the animator's parameters set true.
+        /// </summary>
+        public static string Show(Transform transform, string indent)
+        {
+            GameObject obj = transform.gameObject;
+            var parts = new List<string> { indent + obj.name };
+            if (!obj.activeSelf) parts.Add("inactive");
+            if (obj.TryGetComponent(out Canvas canvas) && !canvas.enabled) parts.Add("hidden");
+            parts.Add($"pos=({transform.position.x:0.00}, {transform.position.y:0.00})");
+            if (obj.TryGetComponent(out TextMeshProUGUI text)) parts.Add($"text=\"{text.text}\"");
+            Sprite sprite = obj.TryGetComponent(out Image image) ? image.sprite : obj.GetComponent<SpriteRenderer>()?.sprite;
+            if (sprite) parts.Add("sprite=" + sprite.name);
+            if (image && image.fillAmount < 1) parts.Add($"fill={image.fillAmount:0.##}");
+            if (obj.TryGetComponent(out Slider slider)) parts.Add($"value={slider.value:0.##}");
+            parts.AddRange(obj.GetComponents<AudioSource>().Where(source => source.isPlaying).Select(source => "playing=" + source.clip.name));
+            string[] on = obj.TryGetComponent(out Animator animator) ? EngineLoop.ParametersOn(animator) : new string[0];
+            if (on.Length > 0) parts.Add("on=" + string.Join(",", on));
+            return string.Join(" ", parts) +
+                   string.Concat(transform.Cast<Transform>().Select(child => "\n" + Show(child, indent + "  ")));
         }
 
         private static string Shown(string name) => GameObject.Find(name)?.GetComponent<TextMeshProUGUI>().text;

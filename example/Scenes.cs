@@ -48,9 +48,13 @@ namespace Example
             }
 
             Transform canvas = Common(Ground);
-            Text("Text", Button("CodeBtn", canvas, MultiplayerManager.CopyCode).transform);
-            Button("Leave", canvas, MultiplayerManager.Leave);
-            Button("Quit", canvas, MultiplayerManager.Quit);
+            // The session menu, hidden until the menu key shows it.
+            var menu = Obj("Menu", canvas);
+            menu.AddComponent<Canvas>().enabled = false;
+            menu.AddComponent<MultiplayerManager>();
+            Text("Text", Button("CodeBtn", menu.transform, MultiplayerManager.CopyCode).transform);
+            Button("Leave", menu.transform, MultiplayerManager.Leave);
+            Button("Quit", menu.transform, MultiplayerManager.Quit);
             var bars = Obj("StatBars", canvas);
             Text("Text", Slider("HP", bars.transform).transform);
             Text("Text", Slider("MP", bars.transform).transform);

@@ -12,7 +12,8 @@ namespace UnityEngine
         Space,
         Alpha1, Alpha2, Alpha3, Alpha4, Alpha5,
         A, D, E, M, S, W,
-        UpArrow, DownArrow, RightArrow, LeftArrow
+        UpArrow, DownArrow, RightArrow, LeftArrow,
+        Escape
     }
 
     public static class Input

@@ -62,6 +62,9 @@ namespace UnityEngine
 
         public static void RegisterAsset(string path, Object asset) => Assets[path] = asset;
 
+        // The names of the animator's parameters set true, as its window would show them.
+        public static string[] ParametersOn(Animator animator) => animator.NamesOn.ToArray();
+
         // Everything made inside build is an asset: not live, never awoken nor updated.
         public static GameObject Prefab(string path, Action<GameObject> build)
         {

@@ -1,15 +1,23 @@
-// Stand-in for the Unity engine: Animator (parameters only), AudioClip, AudioSource (timed by Time.time)
+// Stand-in for the Unity engine: Animator (parameters only, with the names given to StringToHash), AudioClip, AudioSource (timed by Time.time)
 // and SpriteRenderer. Not the engine's code.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
+        private static readonly Dictionary<int, string> Names = new Dictionary<int, string>();
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
 
-        public static int StringToHash(string name) => name.GetHashCode();
+        internal IEnumerable<string> NamesOn => _bools.Where(p => p.Value).Select(p => Names[p.Key]);
+
+        public static int StringToHash(string name)
+        {
+            Names[name.GetHashCode()] = name;
+            return name.GetHashCode();
+        }
 
         public void SetBool(int id, bool value) => _bools[id] = value;
 

@@ -278,20 +278,26 @@ namespace Tests
         }
 
         [Fact]
-        public void SessionShowsCodeAndNameMovesDumbPlayerLeavesAndQuits()
+        public void SessionMenuShowsCodeAndNameMovesDumbPlayerLeavesAndQuits()
         {
             Game.Start("Multiplayer");
+            Run("click Menu/Leave");
+            Assert.Equal("Multiplayer", SceneManager.GetActiveScene().name);
+            Run("press Escape");
+            Assert.StartsWith("Menu pos=", Game.Run("show Menu"));
             string code = Text("CodeBtn/Text");
             Assert.Equal(6, code.Length);
-            Run("click CodeBtn");
-            Assert.Equal(code, GUIUtility.systemCopyBuffer);
+            Assert.EndsWith($"clipboard=\"{code}\"", Game.Run("click Menu/CodeBtn"));
+            Run("press Escape");
+            Assert.StartsWith("Menu hidden", Game.Run("show Menu"));
+            Run("press Escape");
             Assert.Contains(Player.entityName, Shared.Names);
             var dumb = Game.Find("DumbPlayer").transform;
             Run("hold D 10");
             Assert.True(dumb.position.x > -7);
-            Run("click Quit");
+            Run("click Menu/Quit");
             Assert.True(EngineLoop.QuitRequested);
-            Run("click Leave");
+            Run("click Menu/Leave");
             Assert.Equal("Housing", SceneManager.GetActiveScene().name);
             Assert.True(Tools.IsSolo);
         }

@@ -242,6 +242,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ASlipInACommandPrintsALineAndTheNextRuns()
+        {
+            Game.Start("Housing");
+            Assert.Equal("No object at Nowhere/3", Game.Run("click Nowhere/3"));
+            Assert.Equal("No key Q2", Game.Run("press Q2"));
+            Assert.StartsWith("unknown command", Game.Run("jump"));
+            Assert.StartsWith("scene=Housing", Game.Run("press D"));
+        }
+
+        [Fact]
         public void BossProjectileStopsAtAWall()
         {
             Game.Start("Multiplayer");

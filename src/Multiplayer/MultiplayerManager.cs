@@ -9,6 +9,15 @@ namespace Multiplayer
     {
         private static string _code;
         
+        // The session menu shows and hides with the menu key.
+        private void Update()
+        {
+            if (Input.GetKeyDown(CustomInputManager.menuKey))
+            {
+                GetComponent<Canvas>().enabled ^= true;
+            }
+        }
+
         /// <summary>
         /// Needs a GameObject named CodeBtn with a TextMeshPro child in the current scene.
         /// </summary>

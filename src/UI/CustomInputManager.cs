@@ -14,6 +14,7 @@ namespace UI
         public static KeyCode dashKey = KeyCode.Space;
         public static KeyCode interactKey = KeyCode.E;
         public static KeyCode mapKey = KeyCode.M;
+        public static KeyCode menuKey = KeyCode.Escape;
         public static KeyCode spell1Key = KeyCode.Alpha1;
         public static KeyCode spell2Key = KeyCode.Alpha2;
         public static KeyCode spell3Key = KeyCode.Alpha3;
