@@ -158,8 +158,9 @@ namespace UnityEngine
         // Turns the point: v + 2w(u x v) + 2u x (u x v), with u the vector part.
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            Vector3 t = 2 * Cross(new Vector3(q.x, q.y, q.z), v);
-            return v + q.w * t + Cross(new Vector3(q.x, q.y, q.z), t);
+            var u = new Vector3(q.x, q.y, q.z);
+            Vector3 t = 2 * Cross(u, v);
+            return v + q.w * t + Cross(u, t);
         }
 
         private static Vector3 Cross(Vector3 a, Vector3 b) =>

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Animator (parameters only, with the names given to StringToHash), AudioClip, AudioSource (timed by Time.time)
-// and SpriteRenderer. Not the engine's code.
+// Stand-in for the Unity engine: Animator (parameters only, with the names given to StringToHash),
+// AudioClip, AudioSource (timed by Time.time) and SpriteRenderer. Not the engine's code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,8 +15,9 @@ namespace UnityEngine
 
         public static int StringToHash(string name)
         {
-            Names[name.GetHashCode()] = name;
-            return name.GetHashCode();
+            int id = name.GetHashCode();
+            Names[id] = name;
+            return id;
         }
 
         public void SetBool(int id, bool value) => _bools[id] = value;
