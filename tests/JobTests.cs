@@ -65,6 +65,14 @@ namespace Tests
             float damage = (20 + 20 * 11 / 100f) * DamageManager.GetElementFactor(Element.Fire, Element.Earth) *
                            DamageManager.GetResistanceFactor(20);
             Assert.InRange(300 - boss.CurrentStats["hp"], damage - 1.1f, damage + 0.1f);
+            // Past its range over the wall in the same step, a fireball still makes one hit zone.
+            Run("wait 30");
+            var shot = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Spells/Fireball"),
+                new Vector3(-7, 0, 22.25f), Quaternion.identity);
+            shot.transform.position = new Vector3(2.5f, 0, 22.25f);
+            shot.GetComponent<Unity.Netcode.NetworkObject>().Spawn();
+            Run("wait 1");
+            Assert.Single(Object.FindObjectsOfType<Zone>());
         }
 
         [Fact]

@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Fighting {
     /// <summary>
     /// Boss attack telegraph. The damage zone turns on after delay seconds, and the whole object is
-    /// destroyed after destroyDelay.
+    /// destroyed by the server after destroyDelay.
     /// </summary>
     public class BossAttack : NetworkBehaviour {
         private Animator _animator;
@@ -26,7 +26,7 @@ namespace Fighting {
 
         private IEnumerator DelayedDestroy() {
             yield return new WaitForSeconds(destroyDelay);
-            Destroy(gameObject);
+            if (IsServer) Destroy(gameObject);
         }
 
         private void ActivateDamage() {

@@ -75,17 +75,17 @@ namespace Fighting
                         return;
                 }
 
-                // Guards against several triggers in the same step spawning several zones.
-                if (_alreadyHit) return;
-
-                _alreadyHit = true;
-
                 Explosion();
             }
         }
 
         private void Explosion()
         {
+            // Guards against range, wall and triggers in the same step spawning several zones.
+            if (_alreadyHit) return;
+
+            _alreadyHit = true;
+
             Destroy(gameObject);
             GameObject obj = Instantiate(hitEffect, transform.position, Quaternion.identity);
             Zone zone = obj.GetComponent<Zone>();

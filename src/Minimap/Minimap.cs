@@ -63,6 +63,7 @@ namespace Minimap
                 (int)sprite.textureRect.width, (int)sprite.textureRect.height));
             tmpTexture.Apply();
             var colors = tmpTexture.GetPixels();
+            Destroy(tmpTexture);
             float r = 0, g = 0, b = 0;
             for (var i = 0; i < colors.Length; i++)
             {
@@ -134,7 +135,7 @@ namespace Minimap
                         // Tiles with no computed colour leave the pixel as it was.
                         if (tileName == "" || !_tileColors.ContainsKey(tileName)) continue;
                         var tileColor = _tileColors[tileName];
-                        minimapTexture.SetPixel(bounds.size.y - y + bounds.yMin, x - bounds.xMin, tileColor);
+                        minimapTexture.SetPixel(bounds.size.y - 1 - y + bounds.yMin, x - bounds.xMin, tileColor);
                     }
                 }
             }

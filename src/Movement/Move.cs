@@ -89,7 +89,7 @@ namespace Movement
                     _isDashing = false;
                 }
                 else {
-                    _dashCapacity -= Time.fixedDeltaTime * 4;
+                    _dashCapacity = Mathf.Max(0, _dashCapacity - Time.fixedDeltaTime * 4);
                     // The multiplier falls from 5 at full capacity to 1 at empty. At capacity 0.5
                     // it is 3.
                     float dashMultiplier = 1 + 4 * _dashCapacity / DashMaxCapacity;

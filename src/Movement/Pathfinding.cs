@@ -48,7 +48,7 @@ namespace Movement
             var distanceToTarget = IsometricDistance(from, to);
             var currentNode = new Node(from, null, 0, distanceToTarget, 0);
             opened.Add(currentNode);
-            // After 500 expanded nodes the search gives up and returns an empty path.
+            // After 500 nodes expanded short of the target, the search returns an empty path.
             var limiter = 0; // Used to prevent infinite loop
             while (opened.Count > 0 && limiter < 500)
             {
@@ -100,7 +100,7 @@ namespace Movement
             }
 
             var path = new List<int>();
-            if (limiter >= 500) return path;
+            if (limiter >= 500 && currentNode.H >= targetDistance) return path;
             // Walks parents back to the start node, whose parent is null, collecting the facing
             // used to reach each node.
             for (var node = closed.Last(); node.Parent != null; node = node.Parent)

@@ -59,6 +59,7 @@ namespace UI.Fighting
         /// </summary>
         public void Destroy()
         {
+            _entity.OnStatsChange -= UpdateHp;
             Destroy(_mapDot.gameObject);
             Destroy(gameObject);
         }
