@@ -57,10 +57,10 @@ namespace Fighting {
         }
 
         private void TestWall() {
-            Vector3Int worldIntPos = _tilemap.LocalToCell(transform.position);
-            Vector3Int worldIntPos2 = _tilemap.LocalToCell(transform.position);
-            worldIntPos2.z -= 1;
-            if (_tilemap.HasTile(worldIntPos) || _tilemap.HasTile(worldIntPos2)) {
+            Vector3Int currentPosition = _tilemap.LocalToCell(transform.position);
+            Vector3Int behindPosition = _tilemap.LocalToCell(transform.position);
+            behindPosition.z -= 1;
+            if (_tilemap.HasTile(currentPosition) || _tilemap.HasTile(behindPosition)) {
                 Destroy(gameObject);
             }
         }

@@ -92,7 +92,7 @@ namespace Fighting
                 if (_equipedSpells[i] == null)
                 {
                     icon._img.sprite = _noSpellImg;
-                    icon._name.text = "";
+                    icon._manaCost.text = "";
                 }
                 else
                 {

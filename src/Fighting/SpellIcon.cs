@@ -12,7 +12,7 @@ namespace Fighting
     public class SpellIcon : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler
     {
         internal Image _img;
-        internal TextMeshProUGUI _name;
+        internal TextMeshProUGUI _manaCost;
         private TextMeshProUGUI _cd;
         public int _index;
         public float cd, cdMax;
@@ -22,7 +22,7 @@ namespace Fighting
             _img = GetComponent<Image>();
             // The child named "ManaCost" holds the mana cost text, which SpellBar also clears for
             // empty slots.
-            _name = transform.Find("ManaCost").GetComponent<TextMeshProUGUI>();
+            _manaCost = transform.Find("ManaCost").GetComponent<TextMeshProUGUI>();
             _cd = transform.Find("CD").GetComponent<TextMeshProUGUI>();
         }
 
@@ -51,7 +51,7 @@ namespace Fighting
         public void SetIcon(Items.Spell spell)
         {
             _img.sprite = spell.SpellIcon;
-            _name.text = spell.ManaCost.ToString() ?? "";
+            _manaCost.text = spell.ManaCost.ToString() ?? "";
         }
 
         public void OnPointerEnter(PointerEventData eventData)

@@ -38,9 +38,9 @@ namespace Fighting
                     // Box size follows the object's scale, so the prefab scale sets the area.
                     var colliders = Physics2D.OverlapBoxAll(transform.position, transform.localScale, 0);
 
-                    foreach (Collider2D colider in colliders)
+                    foreach (Collider2D collider in colliders)
                     {
-                        if (!colider.TryGetComponent(out Entity entity)) continue;
+                        if (!collider.TryGetComponent(out Entity entity)) continue;
                         // Players are only affected by healing zones; enemies are damaged either
                         // way.
                         if (entity is Player && !canHeal) continue;

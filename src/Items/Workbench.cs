@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 namespace Items {
     /// <summary>
-    /// Crafting bench with three parallel slots. Each _progressBarsIds entry is true while its slot
+    /// Crafting bench with three parallel slots. Each _freeSlots entry is true while its slot
     /// is free, and its index matches progressBars and _progressImages.
     /// </summary>
     public class Workbench : MonoBehaviour {
@@ -21,7 +21,7 @@ namespace Items {
         [SerializeField] private Image[] _progressImages;
         private Object _itemPrefab;
 
-        private bool[] _progressBarsIds = {true, true, true};
+        private bool[] _freeSlots = {true, true, true};
         private List<Recipe> _recipes;
         public static Recipe _selectedRecipe = null;
         private Transform _recipePanel;
@@ -43,7 +43,7 @@ namespace Items {
             _ingredientPrefab = Resources.Load("Prefabs/UI/WorkbenchIngredient") as GameObject;
 
             
-            // The recipe panel stays hidden until show_recipe runs with a recipe selected.
+            // The recipe panel stays hidden until ShowRecipe runs with a recipe selected.
             transform.Find("Recipe Panel").gameObject.SetActive(false);
             _recipePanel = transform.Find("Recipe Panel");
             _ingredientsPanel = _recipePanel.Find("Ingredients");
@@ -62,13 +62,13 @@ namespace Items {
         public void OpenGeode() {
             // Needs a free slot and at least one item 225 in the inventory. The first free slot
             // gets the job, and the timer is 10 seconds.
-            if (_progressBarsIds.Count(s => (s)) > 0 && _inventory.GetAmount(225) > 0) {
-                var index = System.Array.IndexOf(_progressBarsIds, true);
+            if (_freeSlots.Count(s => (s)) > 0 && _inventory.GetAmount(225) > 0) {
+                var index = System.Array.IndexOf(_freeSlots, true);
                 _inventory.Remove(225, 1);
                 StartCoroutine(CraftProgress(progressBars[index], index, 212, 10));
                 // The slot is marked busy right after the coroutine starts. CraftProgress frees it
                 // again once it finishes.
-                _progressBarsIds[index] = false;
+                _freeSlots[index] = false;
                 _progressImages[index].sprite = _inventory.GetSprite(225);
                 _progressImages[index].color = Color.white;
             }
@@ -102,20 +102,20 @@ namespace Items {
             }
             progressBar.SetValueWithoutNotify(0f);
             UpdateDisplay();
-            _progressBarsIds[index] = true;
+            _freeSlots[index] = true;
             _progressImages[index].sprite = null;
             _progressImages[index].color = Color.clear;
         }
 
         public void Craft() {
-            if (_progressBarsIds.Count(s => (s)) > 0 && _selectedRecipe != null && _selectedRecipe.CanCraft(_inventory)) {
+            if (_freeSlots.Count(s => (s)) > 0 && _selectedRecipe != null && _selectedRecipe.CanCraft(_inventory)) {
                 // Ingredients are taken when the craft starts, and the result only arrives when
                 // the timer ends.
                 _inventory.Remove(_selectedRecipe.Ingredients);
                 UpdateDisplay();
-                var index = System.Array.IndexOf(_progressBarsIds, true);
+                var index = System.Array.IndexOf(_freeSlots, true);
                 StartCoroutine(CraftProgress(progressBars[index], index, _selectedRecipe.ItemId, _selectedRecipe.CraftTime));
-                _progressBarsIds[index] = false;
+                _freeSlots[index] = false;
                 _progressImages[index].sprite = _inventory.GetSprite(_selectedRecipe.ItemId);
                 _progressImages[index].color = Color.white;
             }
@@ -125,10 +125,10 @@ namespace Items {
 
         public void UpdateDisplay() {
             _geodeNumberText.text = _inventory.GetAmount(225).ToString();
-            show_recipe();
+            ShowRecipe();
         }
         
-        public void show_recipe() {
+        public void ShowRecipe() {
             if(_selectedRecipe != null) {
                 Recipe recipe = _selectedRecipe;
                 _recipePanel.gameObject.SetActive(true);

@@ -72,11 +72,11 @@ namespace Movement
                 await Task.Yield();
                 for (var i = 0; i < 8; i++)
                 {
-                    var node = DirectionToCoordinates(i);
+                    var direction = DirectionToCoordinates(i);
                     // Diagonal steps are Offset times root two long, about 0.85, so both kinds of
                     // step cover similar ground.
                     var distance = i % 2 == 0 ? Offset : Offset * Mathf.Sqrt(2);
-                    var next = entity.Move(currentNode.Position, node, distance);
+                    var next = entity.Move(currentNode.Position, direction, distance);
                     // A blocked move leaves the position unchanged; that direction is skipped.
                     if (currentNode.Position == next) continue;
                     var cost = currentNode.G + IsometricDistance(currentNode.Position, next);
