@@ -53,7 +53,6 @@ namespace Entities
             _spawnPosition = transform.position;
             _pivotBoss = transform.Find("Pivot");
 
-            _spawnPosition = transform.position;
             _hasHealthBar = transform.Find("Boss Bar") != null;
 
             if (_hasHealthBar)

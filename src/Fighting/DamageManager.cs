@@ -7,7 +7,7 @@ namespace Fighting {
         /// either side is not one of the four elements.
         /// </summary>
         public static float GetElementFactor(Element attacker, Element defender) {
-            var factor = attacker switch {
+            return attacker switch {
                 Element.Fire => defender switch {
                     Element.Water => .5f,
                     Element.Earth => 2f,
@@ -30,7 +30,6 @@ namespace Fighting {
                 },
                 _ => 1f
             };
-            return factor;
         }
 
         public static float GetResistanceFactor(float resistance) {

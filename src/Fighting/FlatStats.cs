@@ -120,8 +120,7 @@ namespace Fighting
         {
             foreach (var (stat, value) in this)
             {
-                float min = Math.Min(value, ceiling[stat]);
-                this[stat] = min;
+                this[stat] = Math.Min(value, ceiling[stat]);
             }
         }
 

@@ -80,10 +80,7 @@ namespace Fighting
                                 continue;
                             }
 
-
-                            if (entity is Entities.Player &&
-                                !canHeal
-                            )
+                            if (entity is Entities.Player && !canHeal)
                             {
                                 continue;
                             }

@@ -31,7 +31,7 @@ namespace Fighting
         void Start()
         {
             // Sprite shown in a slot with no spell; loaded once so SetSpells can reuse it.
-            _noSpellImg = Resources.Load("Items/no_spell_equiped", typeof(Sprite)) as Sprite;
+            _noSpellImg = Resources.Load<Sprite>("Items/no_spell_equiped");
             player = FindObjectOfType<Player>();
             _spellBar = GameObject.Find("SpellBar");
 
@@ -131,11 +131,10 @@ namespace Fighting
 
             player.CurrentStats["mp"] -= _selectedSpell.ManaCost;
 
-            int experienceMultiplier = _selectedSpell.SpellTier;
             // Called after the mana change, presumably so the new value reaches the interface.
             player.StatChange();
 
-            player.CastSpell(_selectedSpell.AccessPath, _selectedSpell.spellType, experienceMultiplier,
+            player.CastSpell(_selectedSpell.AccessPath, _selectedSpell.spellType, _selectedSpell.SpellTier,
                 _selectedSpell.SpellElement);
 
             _slots[spellInput].cd = _selectedSpell.Cooldown;

@@ -51,7 +51,7 @@ namespace Fighting
         public void SetIcon(Items.Spell spell)
         {
             _img.sprite = spell.SpellIcon;
-            _manaCost.text = spell.ManaCost.ToString() ?? "";
+            _manaCost.text = spell.ManaCost.ToString();
         }
 
         public void OnPointerEnter(PointerEventData eventData)

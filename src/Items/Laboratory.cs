@@ -26,12 +26,6 @@ namespace Items {
         public ItemDatabase itemDatabase;
 
         /**
-         * Define the delegates
-         */
-        public delegate void ButtonClickDelegate();
-        public delegate void CraftButtonClickDelegate();
-
-        /**
          * Store the buttons
          */
         private List<(GameObject button, int itemId)> _buttons;
@@ -50,9 +44,7 @@ namespace Items {
             _laboratoryBuilding = GameObject.Find("Laboratory").GetComponent<Building>();
             
             
-            ButtonClickDelegate showButtonClicked = ShowRecipe;
-            CraftButtonClickDelegate craftButtonClicked = Craft;
-            craftButton.GetComponent<Button>().onClick.AddListener(() => craftButtonClicked());
+            craftButton.GetComponent<Button>().onClick.AddListener(Craft);
             //create list of recipes
             var recipes = recipeDatabase.Recipes.FindAll(r => r.MeetsRequirements(100, BuildingType.Laboratory));
             foreach (Recipe r in recipes) {
@@ -74,7 +66,7 @@ namespace Items {
                 panel.GetComponentInChildren<TextMeshProUGUI>().text = itemToChoose.Name;
                 panel.Find("Image").GetComponent<Image>().sprite = itemToChoose.Icon;
                 //add onclick function
-                newButton.GetComponent<Button>().onClick.AddListener(()=>showButtonClicked());
+                newButton.GetComponent<Button>().onClick.AddListener(ShowRecipe);
                 newButton.GetComponent<LabItem>().SetRecipe(r, this);
             }
         }
@@ -82,10 +74,9 @@ namespace Items {
         public void ShowRecipe() {
             if (_selectedRecipe != null) {
                 this.transform.Find("Selected Item").gameObject.SetActive(true);
-                Recipe r = _selectedRecipe;
-                this.transform.Find("Selected Item").GetComponent<Image>().sprite = _inventory.GetSprite(r.ItemId);
-                this.transform.Find("Item Name").GetComponent<TextMeshProUGUI>().text = _inventory.GetName(r.ItemId);
-                int tier = itemDatabase.GetSpell(r.ItemId).SpellTier;
+                this.transform.Find("Selected Item").GetComponent<Image>().sprite = _inventory.GetSprite(_selectedRecipe.ItemId);
+                this.transform.Find("Item Name").GetComponent<TextMeshProUGUI>().text = _inventory.GetName(_selectedRecipe.ItemId);
+                int tier = itemDatabase.GetSpell(_selectedRecipe.ItemId).SpellTier;
                 this.transform.Find("Item Tier").GetComponent<TextMeshProUGUI>().text = "Tier " + tier;
                 
                 // Destroy is deferred to the end of the frame, so clearing the old entries while
@@ -94,8 +85,7 @@ namespace Items {
                     Destroy(child.gameObject);
                 }
 
-                foreach ((int, int) item in r.Ingredients) {
-                    var (id, qty) = item;
+                foreach (var (id, qty) in _selectedRecipe.Ingredients) {
                     var itemIcon = Instantiate(prefabOfIngredient, _recipeZone);
                     itemIcon.GetComponent<LabIngredient>().SetIngredient(id, qty, this);
                 }

@@ -39,8 +39,8 @@ namespace Items {
             // Opening or closing the building refreshes the geode count and the selected recipe.
             _workbenchBuilding.onOpen += UpdateDisplay;
             
-            _itemPrefab = Resources.Load("Prefabs/UI/WorkbenchItem") as GameObject;
-            _ingredientPrefab = Resources.Load("Prefabs/UI/WorkbenchIngredient") as GameObject;
+            _itemPrefab = Resources.Load("Prefabs/UI/WorkbenchItem");
+            _ingredientPrefab = Resources.Load("Prefabs/UI/WorkbenchIngredient");
 
             
             // The recipe panel stays hidden until ShowRecipe runs with a recipe selected.
@@ -62,7 +62,7 @@ namespace Items {
         public void OpenGeode() {
             // Needs a free slot and at least one item 225 in the inventory. The first free slot
             // gets the job, and the timer is 10 seconds.
-            if (_freeSlots.Count(s => (s)) > 0 && _inventory.GetAmount(225) > 0) {
+            if (_freeSlots.Count(s => s) > 0 && _inventory.GetAmount(225) > 0) {
                 var index = System.Array.IndexOf(_freeSlots, true);
                 _inventory.Remove(225, 1);
                 StartCoroutine(CraftProgress(progressBars[index], index, 212, 10));
@@ -108,7 +108,7 @@ namespace Items {
         }
 
         public void Craft() {
-            if (_freeSlots.Count(s => (s)) > 0 && _selectedRecipe != null && _selectedRecipe.CanCraft(_inventory)) {
+            if (_freeSlots.Count(s => s) > 0 && _selectedRecipe != null && _selectedRecipe.CanCraft(_inventory)) {
                 // Ingredients are taken when the craft starts, and the result only arrives when
                 // the timer ends.
                 _inventory.Remove(_selectedRecipe.Ingredients);
@@ -130,17 +130,16 @@ namespace Items {
         
         public void ShowRecipe() {
             if(_selectedRecipe != null) {
-                Recipe recipe = _selectedRecipe;
                 _recipePanel.gameObject.SetActive(true);
-                _recipePanel.Find("Selected Item").GetComponent<Image>().sprite = _inventory.GetSprite(recipe.ItemId);
-                _recipePanel.Find("Item Name").GetComponent<TextMeshProUGUI>().text = _inventory.GetName(recipe.ItemId);
+                _recipePanel.Find("Selected Item").GetComponent<Image>().sprite = _inventory.GetSprite(_selectedRecipe.ItemId);
+                _recipePanel.Find("Item Name").GetComponent<TextMeshProUGUI>().text = _inventory.GetName(_selectedRecipe.ItemId);
                 
                 // Old ingredient rows are removed before rebuilding. Destroy takes effect at the
                 // end of the frame, so this loop over the children stays valid.
                 foreach(Transform child in _ingredientsPanel) {
                     Destroy(child.gameObject);
                 }
-                foreach(var (key, value) in recipe.Ingredients) {
+                foreach(var (key, value) in _selectedRecipe.Ingredients) {
                     var item = Instantiate(_ingredientPrefab, _ingredientsPanel);
                     item.GetComponent<WBIngredient>().SetIngredient(key, value, this);
                 }

@@ -24,9 +24,6 @@ namespace Items {
         public static Recipe _selectedRecipe = null;
         public GameObject craftButton;
         
-        public delegate void ButtonClickDelegate();
-        public delegate void CraftButtonClickDelegate();
-        
 
         // Start is called before the first frame update
         private void Start() {
@@ -34,9 +31,7 @@ namespace Items {
             _inventory = FindObjectOfType<Inventory>();
             _workshopBuilding = GameObject.Find("Workshop").GetComponent<Building>();
             
-            ButtonClickDelegate changeSelectedRecipe = ShowRecipe;
-            CraftButtonClickDelegate craftItem = Craft;
-            craftButton.GetComponent<Button>().onClick.AddListener(()=> craftItem());
+            craftButton.GetComponent<Button>().onClick.AddListener(Craft);
             
             // Only Workshop recipes that pass MeetsRequirements with the fixed value 10 are
             // listed.
@@ -52,21 +47,19 @@ namespace Items {
 
                 // Both the Button click and WSItem's pointer-down handler run ShowRecipe. The
                 // Button path shows whatever recipe is currently selected.
-                choice.GetComponent<Button>().onClick.AddListener(()=> changeSelectedRecipe());
+                choice.GetComponent<Button>().onClick.AddListener(ShowRecipe);
                 choice.GetComponent<WSItem>().SetRecipe(recipe, this);
             }
         }
 
         public void ShowRecipe() {
             if(_selectedRecipe != null) {
-                Recipe recipe = _selectedRecipe;
-                
                 // delete whole recipeZone
                 foreach(Transform child in _recipeZone) {
                     Destroy(child.gameObject);
                 }
                 // Instantiate every ingredient
-                foreach(var (key, value) in recipe.Ingredients) {
+                foreach(var (key, value) in _selectedRecipe.Ingredients) {
                     var item = Instantiate(prefabOfIngredient, _recipeZone);
                     item.GetComponent<WSIngredient>().SetIngredient(key, value, this);
                 }

@@ -101,16 +101,14 @@ namespace Minimap
             foreach (var path in _tileSheetNames)
             foreach (var tile in Resources.LoadAll<Sprite>("tiles/" + path))
             {
-                var color = ComputeAverageColor(tile);
                 // Later sheets overwrite earlier colours for sprites with the same name.
-                _tileColors[tile.name] = color;
+                _tileColors[tile.name] = ComputeAverageColor(tile);
             }
             
             foreach (var path in _buildingNames)
             foreach (var building in Resources.LoadAll<Sprite>("sprites/Building/" + path))
             {
-                var color = ComputeAverageColor(building);
-                _tileColors[building.name] = color;
+                _tileColors[building.name] = ComputeAverageColor(building);
             }
         }
 

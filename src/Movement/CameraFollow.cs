@@ -15,17 +15,14 @@ namespace Movement
 
         public void SetTarget(Transform target)
         {
-            this._target = target;
+            _target = target;
         }
 
         void FixedUpdate()
         {
             if (_target is null) return;
 
-            var desiredPosition = _target.position;
-
-            Vector3 smoothedPosition = Vector3.SmoothDamp(transform.position, desiredPosition, ref _velocity, smoothSpeed);
-            transform.position = smoothedPosition;
+            transform.position = Vector3.SmoothDamp(transform.position, _target.position, ref _velocity, smoothSpeed);
         }
     }
 }

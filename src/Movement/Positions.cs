@@ -26,8 +26,7 @@ namespace Movement
         public static Vector2 WorldToIso(Vector3 position)
         {
             var temp = new Vector2(position.x, position.y * 2 - position.z / 2);
-            var iso = new Vector2(temp.x - temp.y, temp.x + temp.y);
-            return iso;
+            return new Vector2(temp.x - temp.y, temp.x + temp.y);
         }
     }
 }

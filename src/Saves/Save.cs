@@ -25,9 +25,7 @@ namespace Saves
                 return default;
 
             var json = File.ReadAllText(path);
-            var data = JsonConvert.DeserializeObject<T>(json);
-
-            return data;
+            return JsonConvert.DeserializeObject<T>(json);
         }
     }
 }
