@@ -131,12 +131,12 @@ namespace Entities
             float deltaDistance = CurrentStats["spd"] * Time.fixedDeltaTime;
             transform.position = Move(transform.position, directionVector, deltaDistance);
 
-            // Path progress is counted in indices, so distance moved is converted at 0.6 units per
-            // index.
-            const float ratioIndexDistance = 0.6f; // 0.6 => 1 index == 0.6 units
+            // Path progress is counted in indices, so distance moved is converted at
+            // Pathfinding.Offset units per index.
+            const float ratioIndexDistance = Pathfinding.Offset;
             float deltaIndex = deltaDistance / ratioIndexDistance;
-            // Alter if diagonal cause more distance, 1.41 == sqrt(2)
-            if (nextDirection % 2 == 1) deltaIndex /= 1.4142135f;
+            // Diagonal steps are longer by Pathfinding.Diagonal, root two
+            if (nextDirection % 2 == 1) deltaIndex /= Pathfinding.Diagonal;
 
             _pathIndex += deltaIndex;
         }

@@ -42,9 +42,9 @@ namespace Minimap
         {
             if (Input.GetKeyDown(CustomInputManager.mapKey)) Toggle();
             if (_cameraTransform is null) return;
-            // The 3.25 z offset is taken off the camera first so the map centres on the ground it
-            // looks at.
-            var cameraPositionIso = Positions.WorldToIso(_cameraTransform.position - new Vector3(0, 0, 3.25f));
+            // The player's height is taken off the camera's z first so the map centres on the
+            // ground it looks at.
+            var cameraPositionIso = Positions.WorldToIso(_cameraTransform.position - new Vector3(0, 0, Entities.Player.Height));
             // Moves the map image opposite to the camera so the visible part follows it; x and y
             // swap because the texture is laid out rotated.
             _mapRect.localPosition = new Vector3(-bounds.yMin - cameraPositionIso.x, bounds.xMin - cameraPositionIso.y);

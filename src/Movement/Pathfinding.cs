@@ -75,7 +75,7 @@ namespace Movement
                     var direction = DirectionToCoordinates(i);
                     // Diagonal steps are Offset times root two long, about 0.85, so both kinds of
                     // step cover similar ground.
-                    var distance = i % 2 == 0 ? Offset : Offset * Mathf.Sqrt(2);
+                    var distance = i % 2 == 0 ? Offset : Offset * Diagonal;
                     var next = entity.Move(currentNode.Position, direction, distance);
                     // A blocked move leaves the position unchanged; that direction is skipped.
                     if (currentNode.Position == next) continue;
