@@ -162,7 +162,7 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
-        public static Object Load(string path, Type type)
+        private static Object Load(string path, Type type)
         {
             if (EngineLoop.Assets.TryGetValue(path, out Object asset) && type.IsInstanceOfType(asset))
             {
